@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ArcGIS.Core.Events;
 using ArcGIS.Core.Geometry;
+using ArcGIS.Desktop.Mapping;
 
 namespace ArcGIS.Core.Events
 {
@@ -70,9 +71,9 @@ namespace ArcGIS.Desktop.Mapping
 
 namespace ArcGIS.Desktop.Mapping.Events
 {
-    public class MapSelectionChangedEventArgs(ArcGIS.Desktop.Mapping.SelectionSet selection)
+    public class MapSelectionChangedEventArgs(SelectionSet selection)
     {
-        public ArcGIS.Desktop.Mapping.SelectionSet Selection { get; } = selection;
+        public SelectionSet Selection { get; } = selection;
     }
 
     public static class MapSelectionChangedEvent
@@ -97,7 +98,7 @@ namespace ArcGIS.Desktop.Editing.Attributes
         public Geometry Shape { get; private set; }
 
         /// <summary>Shape becomes the feature's shape, or null where the member holds no shapes.</summary>
-        public void Load(ArcGIS.Desktop.Mapping.MapMember member, long oid) =>
-            Shape = (member as ArcGIS.Desktop.Mapping.FeatureLayer)?.Shapes.GetValueOrDefault(oid);
+        public void Load(MapMember member, long oid) =>
+            Shape = (member as FeatureLayer)?.Shapes.GetValueOrDefault(oid);
     }
 }
