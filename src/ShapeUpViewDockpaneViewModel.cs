@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -180,8 +181,8 @@ namespace ShapeUp
                         // well.
                         if (shape is null) break;
 
-                        // The type is matched by name text. POLYLINE does not contain POINT, so a
-                        // polyline never reaches the point branch.
+                        // Lines and polygons are matched by name text; only a single point, not a
+                        // multipoint, reaches the point branch.
                         if (shape.GeometryType.ToString().ToUpper().Contains("POLYLINE"))
                         {
                             var output = "POLYLINE (";
@@ -195,9 +196,9 @@ namespace ShapeUp
 
                             foreach (MapPoint p in pc)
                             {
-                                var x = p.X.ToString();
-                                var y = p.Y.ToString();
-                                var z = p.Z.ToString();
+                                var x = p.X.ToString(CultureInfo.InvariantCulture);
+                                var y = p.Y.ToString(CultureInfo.InvariantCulture);
+                                var z = p.Z.ToString(CultureInfo.InvariantCulture);
 
                                 output += x + " " + y + " " + z + ",";
 
@@ -227,9 +228,9 @@ namespace ShapeUp
 
                             foreach (MapPoint p in pc)
                             {
-                                var x = p.X.ToString();
-                                var y = p.Y.ToString();
-                                var z = p.Z.ToString();
+                                var x = p.X.ToString(CultureInfo.InvariantCulture);
+                                var y = p.Y.ToString(CultureInfo.InvariantCulture);
+                                var z = p.Z.ToString(CultureInfo.InvariantCulture);
 
                                 // Empty points leave no text, though their coordinates were
                                 // already formatted.
@@ -248,7 +249,7 @@ namespace ShapeUp
                          }
 
                         // Points are only written to debug output and get no entry.
-                        if (shape.GeometryType.ToString().ToUpper().Contains("POINT"))
+                        if (shape.GeometryType == GeometryType.Point)
                         {
                             var point = (MapPoint)shape;
 
@@ -275,9 +276,9 @@ namespace ShapeUp
 
         private async void FlashSelected(string layer, List<long> oids)
         {
-            // The first layer in the map with this name is used; a non-feature layer gives null
-            // and nothing flashes.
-            var lyr = MapView.Active.Map.GetLayersAsFlattenedList()
+            // The first layer in the map with this name is used; no active map view or a
+            // non-feature layer gives null and nothing flashes.
+            var lyr = MapView.Active?.Map.GetLayersAsFlattenedList()
                 .Where(l => l.Name == layer)
                 .FirstOrDefault() as FeatureLayer;
             if (lyr == null)

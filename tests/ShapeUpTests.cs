@@ -25,14 +25,16 @@ namespace ShapeUp.Tests
         }
 
         [Theory]
-        [InlineData("TLM_HYDRO_SPOT", true)]
-        [InlineData("Roads", false)]
-        public void SelectionOfListedLayerOrOfMemberWithoutShapesAddsNoEntry(string layerName, bool holdsShape)
+        [InlineData("TLM_HYDRO_SPOT", GeometryType.Polyline)]
+        [InlineData("Roads", null)]
+        [InlineData("Wells", GeometryType.Multipoint)]
+        public void SelectionOfListedLayerOrOfNoLineOrPolygonAddsNoEntry(string layerName, GeometryType? shape)
         {
             var pane = (ShapeUpViewDockpaneViewModel)FrameworkApplication.DockPaneManager.Find(PaneId);
             var layer = new FeatureLayer(layerName);
-            if (holdsShape)
-                layer.Shapes[1] = new Polyline(new[] { new MapPoint(0, 0, 0), new MapPoint(1, 1, 0) });
+            var points = new[] { new MapPoint(0, 0, 0), new MapPoint(1, 1, 0) };
+            if (shape != null)
+                layer.Shapes[1] = shape == GeometryType.Polyline ? new Polyline(points) : new Multipoint(points);
 
             MapSelectionChangedEvent.Publish(new MapSelectionChangedEventArgs(
                 SelectionSet.FromDictionary(new Dictionary<FeatureLayer, List<long>> { { layer, new List<long> { 1 } } })));

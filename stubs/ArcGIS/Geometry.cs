@@ -1,12 +1,12 @@
-// Stand-in for ArcGIS Pro's geometry types (the host program is not rebuilt here): points, lines
-// and polygons as the add-in reads them.
+// Stand-in for ArcGIS Pro's geometry types (the host program is not rebuilt here): points,
+// multipoints, lines and polygons as the add-in reads them.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace ArcGIS.Core.Geometry
 {
-    public enum GeometryType { Point, Polyline, Polygon }
+    public enum GeometryType { Point, Multipoint, Polyline, Polygon }
 
     public abstract class Geometry
     {
@@ -36,6 +36,11 @@ namespace ArcGIS.Core.Geometry
         public ReadOnlyPointCollection Points { get; } = new(points.ToList());
         public int PointCount => Points.Count;
         internal override IReadOnlyList<MapPoint> Vertices => Points;
+    }
+
+    public class Multipoint(IEnumerable<MapPoint> points) : VertexGeometry(points)
+    {
+        public override GeometryType GeometryType => GeometryType.Multipoint;
     }
 
     public class Polyline(IEnumerable<MapPoint> points) : VertexGeometry(points)
