@@ -164,9 +164,8 @@ namespace ShapeUp
                     //All selected OIDs from the active layer.
                     selectedOIDs = selection[member];
 
-                    foreach (var c in selectedOIDs)
+                    foreach (var oid in selectedOIDs)
                     {
-                        var oid = c;
                         System.Diagnostics.Debug.WriteLine(oid);
 
                         //Will be null if table does not have a geometry attribute.
