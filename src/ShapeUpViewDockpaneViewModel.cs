@@ -205,8 +205,8 @@ namespace ShapeUp
 
                             // Drops the trailing comma; "POLYLINE (1 2 3,4 5 6," becomes "POLYLINE
                             // (1 2 3,4 5 6)".
-                            var pos3 = output.LastIndexOf(",");
-                            output = output.Remove(pos3);
+                            var lastComma = output.LastIndexOf(",");
+                            output = output.Remove(lastComma);
                             output += ")";
 
                             // The whole OID list of the member is passed, so Flash lights up every
@@ -240,8 +240,8 @@ namespace ShapeUp
                             }
                             // Same trailing-comma removal; the two closing brackets close the ring
                             // and the polygon.
-                            var pos2 = output.LastIndexOf(",");
-                            output = output.Remove(pos2);
+                            var lastComma = output.LastIndexOf(",");
+                            output = output.Remove(lastComma);
                             output += "))";
 
                             addControls(output, member.Name, selectedOIDs, polygon.PointCount);
