@@ -317,8 +317,7 @@ namespace ShapeUp
             var scroller = new ScrollViewer() { Content = new TextBlock() { Text = wkt, TextWrapping = TextWrapping.Wrap, } };
             wktComponents.Add(btnCopy);
             wktComponents.Add(btnFlash);
-            // A non-short-circuit OR; both Contains calls run, with the same result as ||.
-            if (wkt.Contains("POLYGON") | wkt.Contains("LINE"))
+            if (wkt.Contains("POLYGON") || wkt.Contains("LINE"))
                 wktComponents.Add(txtBlockVertice);
             wktComponents.Add(scroller);
             wktComponents.Add(txtBlockSpace);
